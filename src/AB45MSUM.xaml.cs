@@ -63,6 +63,7 @@ namespace WPFExcelReport
         private DataSet setANINFOR = new DataSet();
 
         private String LASTINVDATE;
+        private DatePicker dateChooser;
         #endregion
 
         #region Initial function
