@@ -171,8 +171,8 @@ namespace Microsoft.Office.Interop.Excel
         {
             string path = Application.MapPath(@"C:\Printer\" + Name + ".txt");
             Directory.CreateDirectory(Path.GetDirectoryName(path));
-            File.WriteAllLines(path, Enumerable.Range(0, Sheet.LastRowNum + 1).Select(r =>
-                string.Join("\t", Sheet.GetRow(r)?.Cells.Select(c => c.ToString()) ?? Enumerable.Empty<string>())));
+            File.WriteAllLines(path, Enumerable.Range(0, Sheet.LastRowNum + 1).Select(r => Sheet.GetRow(r)).Select(row => row == null ? "" :
+                string.Join("\t", Enumerable.Range(0, Math.Max(0, (int)row.LastCellNum)).Select(c => row.GetCell(c)?.ToString()))));
         }
     }
 

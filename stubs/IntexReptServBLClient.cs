@@ -34,7 +34,7 @@ namespace WPFExcelReport
                 foreach (Match table in Regex.Matches(schema, @"CREATE TABLE (\w+) \(([^)]*)\)"))
                 {
                     string name = table.Groups[1].Value;
-                    Execute(connection, "CREATE TABLE IF NOT EXISTS " + name + " (" + table.Groups[2].Value + ")");
+                    Query(connection, "CREATE TABLE IF NOT EXISTS " + name + " (" + table.Groups[2].Value + ")");
 
                     HashSet<string> present = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
                     foreach (DataRow column in Query(connection, "PRAGMA table_info(" + name + ")").Tables[0].Rows)
@@ -45,7 +45,7 @@ namespace WPFExcelReport
                     {
                         if (!present.Contains(column.Trim().Split(' ')[0]))
                         {
-                            Execute(connection, "ALTER TABLE " + name + " ADD COLUMN " + column.Trim());
+                            Query(connection, "ALTER TABLE " + name + " ADD COLUMN " + column.Trim());
                         }
                     }
                 }
@@ -76,15 +76,6 @@ namespace WPFExcelReport
                 }
             }
             return set;
-        }
-
-        private static void Execute(SqliteConnection connection, string sqlText)
-        {
-            using (SqliteCommand command = connection.CreateCommand())
-            {
-                command.CommandText = sqlText;
-                command.ExecuteNonQuery();
-            }
         }
     }
 }

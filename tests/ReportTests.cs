@@ -101,7 +101,7 @@ namespace WPFExcelReport.Tests
             ExcelAgent agent = Write("DirectPrint", "S02", "B", 4L);
 
             string[] printed = File.ReadAllLines(Path.Combine(drive, "Printer", month + ".txt"));
-            Assert.Equal("B类批次\t4", printed[3]);
+            Assert.Equal(new[] { "月份\t\t11", "B类批次\t\t\t4" }, new[] { printed[0], printed[3] });
             Assert.Equal("4", Cell(Saved(out _), 4, 4));
             Assert.Equal(0, agent._app.Workbooks.Count);
         }
