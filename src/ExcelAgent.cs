@@ -94,11 +94,11 @@ namespace ExcelX.ExcelLib
         }
 
         /// <summary>
-        /// Closes the workbooks and quits Excel.
+        /// Quits Excel, which closes the workbooks; the report's workbook is saved by then and the
+        /// template unchanged.
         /// </summary>
         public void Quit()
         {
-            _app.Workbooks.Close();
             _app.Quit();
         }
     }

@@ -42,7 +42,7 @@ namespace Microsoft.Office.Interop.Excel
         }
     }
 
-    public class Workbooks : IEnumerable<Workbook>
+    public class Workbooks
     {
         private readonly List<Workbook> books = new List<Workbook>();
 
@@ -52,7 +52,7 @@ namespace Microsoft.Office.Interop.Excel
         {
             using (FileStream stream = File.OpenRead(Application.MapPath(Filename)))
             {
-                return Keep(new Workbook(new HSSFWorkbook(stream), Filename));
+                return Keep(new Workbook(new HSSFWorkbook(stream)));
             }
         }
 
@@ -61,7 +61,7 @@ namespace Microsoft.Office.Interop.Excel
         {
             HSSFWorkbook book = new HSSFWorkbook();
             book.CreateSheet("Sheet1");
-            return Keep(new Workbook(book, "Book" + (books.Count + 1)));
+            return Keep(new Workbook(book));
         }
 
         public void Close()
@@ -74,23 +74,16 @@ namespace Microsoft.Office.Interop.Excel
             books.Add(book);
             return book;
         }
-
-        public IEnumerator<Workbook> GetEnumerator() => books.GetEnumerator();
-
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     public class Workbook
     {
         internal readonly HSSFWorkbook Book;
 
-        internal Workbook(HSSFWorkbook book, string fullName)
+        internal Workbook(HSSFWorkbook book)
         {
             Book = book;
-            FullName = fullName;
         }
-
-        public string FullName { get; private set; }
 
         public Sheets Worksheets => new Sheets(this);
 
@@ -102,7 +95,6 @@ namespace Microsoft.Office.Interop.Excel
             {
                 Book.Write(stream);
             }
-            FullName = Filename.ToString();
         }
     }
 
