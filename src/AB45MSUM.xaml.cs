@@ -278,14 +278,28 @@ namespace WPFExcelReport
 
         private void btnPrint_Click(object sender, RoutedEventArgs e)
         {
-            string  AccessType = "DirectPrint";
-            GenerateReport(AccessType);
+            try
+            {
+                string  AccessType = "DirectPrint";
+                GenerateReport(AccessType);
+            }
+            catch (Exception exp)
+            {
+                Tracer.Error(exp.StackTrace, exp);
+            }
         }
 
         private void btnPrintPreview_Click(object sender, RoutedEventArgs e)
         {
-            string  AccessType = "OpenExcel";
-            GenerateReport(AccessType);
+            try
+            {
+                string  AccessType = "OpenExcel";
+                GenerateReport(AccessType);
+            }
+            catch (Exception exp)
+            {
+                Tracer.Error(exp.StackTrace, exp);
+            }
         }
 
 

@@ -102,6 +102,9 @@ namespace WPFExcelReport
             catch (Exception e)
             {
                 Tracer.Error(e.StackTrace, e);
+                // A part-filled sheet is not saved: Excel is closed and the report fails.
+                exAgent.Quit();
+                throw;
             }
         }
         public override void WriteExcelReport(String fileType)

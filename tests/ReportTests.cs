@@ -13,6 +13,8 @@ namespace WPFExcelReport.Tests
     {
         private readonly string drive = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
         private readonly string month = DateTime.Now.Month.ToString("00") + "月份";
+        private string YearBook => Path.Combine(drive, "intex.w", "Report", "ZENVAREL", "Production", "浆纱", "浆纱月份统计" + DateTime.Now.Year + ".xls");
+        private ExcelAgent agent;
 
         public ReportTests()
         {
@@ -54,15 +56,14 @@ namespace WPFExcelReport.Tests
             AB45MSUMReport rpt = new AB45MSUMReport(dicParamater);
             rpt.dsSource = setUI;
             rpt.PrintType = printType;
-            rpt.exAgent = dataX.exAgent;
+            rpt.exAgent = agent = dataX.exAgent;
             rpt.WriteExcelReport("EXCEL");
             return dataX.exAgent;
         }
 
         private ISheet Saved(out int sheets)
         {
-            string path = Path.Combine(drive, "intex.w", "Report", "ZENVAREL", "Production", "浆纱", "浆纱月份统计" + DateTime.Now.Year + ".xls");
-            using (FileStream stream = File.OpenRead(path))
+            using (FileStream stream = File.OpenRead(YearBook))
             {
                 HSSFWorkbook book = new HSSFWorkbook(stream);
                 sheets = book.NumberOfSheets;
@@ -92,6 +93,28 @@ namespace WPFExcelReport.Tests
             {
                 Assert.Equal("", Cell(sheet, 4, col) + Cell(sheet, 5, col));
             }
+            Assert.Equal(0, agent._app.Workbooks.Count);
+        }
+
+        [Fact]
+        public void A_fill_that_fails_saves_nothing_and_fails_the_report()
+        {
+            // A template with only 16 suppliers: its last header cell is empty.
+            string template = Path.Combine(drive, "intex.w", "Report", "ZENVAREL", "ZENVARELProduction.xls");
+            HSSFWorkbook book;
+            using (FileStream stream = File.OpenRead(template))
+            {
+                book = new HSSFWorkbook(stream);
+            }
+            IRow codes = book.GetSheet("AB45MSUM").GetRow(1);
+            codes.RemoveCell(codes.GetCell(18));
+            using (FileStream stream = File.Create(template))
+            {
+                book.Write(stream);
+            }
+
+            Assert.ThrowsAny<Exception>(() => Write("OpenExcel", "S02", "B", 4L));
+            Assert.False(File.Exists(YearBook));
             Assert.Equal(0, agent._app.Workbooks.Count);
         }
 
