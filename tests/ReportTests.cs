@@ -13,15 +13,14 @@ namespace WPFExcelReport.Tests
     {
         private readonly string drive = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
         private readonly string month = DateTime.Now.Month.ToString("00") + "月份";
+        private string Template => Path.Combine(drive, "intex.w", "Report", "ZENVAREL", "ZENVARELProduction.xls");
         private string YearBook => Path.Combine(drive, "intex.w", "Report", "ZENVAREL", "Production", "浆纱", "浆纱月份统计" + DateTime.Now.Year + ".xls");
         private ExcelAgent agent;
 
         public ReportTests()
         {
-            string report = Path.Combine(drive, "intex.w", "Report", "ZENVAREL");
-            Directory.CreateDirectory(report);
-            File.Copy(Path.Combine(AppContext.BaseDirectory, "drive_c", "intex.w", "Report", "ZENVAREL", "ZENVARELProduction.xls"),
-                Path.Combine(report, "ZENVARELProduction.xls"));
+            Directory.CreateDirectory(Path.GetDirectoryName(Template));
+            File.Copy(Path.Combine(AppContext.BaseDirectory, "drive_c", "intex.w", "Report", "ZENVAREL", "ZENVARELProduction.xls"), Template);
             Environment.SetEnvironmentVariable("EXCEL_DRIVE_C", drive);
         }
 
@@ -31,8 +30,8 @@ namespace WPFExcelReport.Tests
             Directory.Delete(drive, true);
         }
 
-        /// <summary>Joined as AB45MSUM.GenerateReport joins it.</summary>
-        private ExcelAgent Write(string printType, params object[] rows)
+        /// <summary>Joined as AB45MSUM.GenerateReport joins it; agent is the Excel agent it writes through.</summary>
+        private void Write(string printType, params object[] rows)
         {
             DataSet setUI = new DataSet();
             DataTable table = setUI.Tables.Add("AB45ABPOS");
@@ -58,7 +57,6 @@ namespace WPFExcelReport.Tests
             rpt.PrintType = printType;
             rpt.exAgent = agent = dataX.exAgent;
             rpt.WriteExcelReport("EXCEL");
-            return dataX.exAgent;
         }
 
         private ISheet Saved(out int sheets)
@@ -80,7 +78,7 @@ namespace WPFExcelReport.Tests
         public void JustExcel_writes_each_count_into_its_supplier_column_of_the_month_sheet()
         {
             Write("JustExcel", "S01", "B", 9L, "S05", "B", 1L);
-            ExcelAgent agent = Write("JustExcel", "S01", "B", 3L, "S01", "A", 1L, "S03", "X", 2L, "S99", "B", 7L);
+            Write("JustExcel", "S01", "B", 3L, "S01", "A", 1L, "S03", "X", 2L, "S99", "B", 7L);
 
             ISheet sheet = Saved(out int sheets);
             Assert.Equal(2, sheets);
@@ -100,15 +98,14 @@ namespace WPFExcelReport.Tests
         public void A_fill_that_fails_saves_nothing_and_fails_the_report()
         {
             // A template with only 16 suppliers: its last header cell is empty.
-            string template = Path.Combine(drive, "intex.w", "Report", "ZENVAREL", "ZENVARELProduction.xls");
             HSSFWorkbook book;
-            using (FileStream stream = File.OpenRead(template))
+            using (FileStream stream = File.OpenRead(Template))
             {
                 book = new HSSFWorkbook(stream);
             }
             IRow codes = book.GetSheet("AB45MSUM").GetRow(1);
             codes.RemoveCell(codes.GetCell(18));
-            using (FileStream stream = File.Create(template))
+            using (FileStream stream = File.Create(Template))
             {
                 book.Write(stream);
             }
@@ -121,7 +118,7 @@ namespace WPFExcelReport.Tests
         [Fact]
         public void DirectPrint_prints_the_month_sheet()
         {
-            ExcelAgent agent = Write("DirectPrint", "S02", "B", 4L);
+            Write("DirectPrint", "S02", "B", 4L);
 
             string[] printed = File.ReadAllLines(Path.Combine(drive, "Printer", month + ".txt"));
             Assert.Equal(new[] { "月份\t\t11", "B类批次\t\t\t4" }, new[] { printed[0], printed[3] });
@@ -132,7 +129,7 @@ namespace WPFExcelReport.Tests
         [Fact]
         public void OpenExcel_leaves_Excel_visible_with_the_workbook_open()
         {
-            ExcelAgent agent = Write("OpenExcel", "S02", "B", 4L);
+            Write("OpenExcel", "S02", "B", 4L);
 
             Assert.True(agent._app.Visible);
             Assert.Equal(2, agent._app.Workbooks.Count);
