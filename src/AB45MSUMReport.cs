@@ -83,7 +83,7 @@ namespace WPFExcelReport
                             // BATCHES is parsed as Int16, so counts above 32767 throw and stop the
                             // fill.
                             cnt = Convert.ToInt16(row["BATCHES"].ToString());
-                            if (btype == "B" || btype == "B")
+                            if (btype == "B")
                             {
                                 exAgent.SetCellValue (4, col,cnt ,false);
 
