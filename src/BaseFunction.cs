@@ -66,7 +66,7 @@ namespace WPFExcelReport
                 {
                     continue;
                 }
-                column.DefaultValue = type == typeof(string) ? (object)"" : Convert.ChangeType(0, type);
+                column.DefaultValue = type == typeof(string) ? "" : Convert.ChangeType(0, type);
                 foreach (DataRow row in table.Rows)
                 {
                     if (row.IsNull(column))
